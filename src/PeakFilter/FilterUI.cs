@@ -69,7 +69,7 @@ namespace PeakFilter
         }
 
         /// <summary>
-        /// Group order sets the order in the scroll list, and in the Dark theme the group index
+        /// Group order sets the order in the scroll list, and in the Colorful theme the group index
         /// also picks the indicator accent colour, cycling every three groups.
         /// </summary>
         private static readonly FilterGroup[] Groups = new FilterGroup[]
@@ -771,7 +771,7 @@ namespace PeakFilter
 
             GUI.DrawTexture(new Rect(x, y, panelWidth, panelHeight), panelBgTex);
             GUI.DrawTexture(new Rect(x, y, panelWidth, TitleHeight), titleBgTex);
-            if (activeTheme == PanelThemeMode.Dark)
+            if (activeTheme == PanelThemeMode.Colorful)
                 GUI.DrawTexture(new Rect(x + 1f, y + 1f, panelWidth - 2f, 3f), gradSliderBg);
 
             GUIContent title = new GUIContent(Localization.Get("title"));
@@ -823,7 +823,7 @@ namespace PeakFilter
                 FilterGroup group = Groups[groupIndex];
                 string groupName = Localization.Get(group.label);
                 Color indicatorColor = activePalette.textDim;
-                if (activeTheme == PanelThemeMode.Dark)
+                if (activeTheme == PanelThemeMode.Colorful)
                 {
                     indicatorColor = groupIndex % 3 == 0 ? activePalette.accentA : groupIndex % 3 == 1 ? activePalette.accentB : activePalette.accentC;
                 }
