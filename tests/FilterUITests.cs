@@ -11,7 +11,7 @@ namespace PeakFilter.Tests
     public class FilterUITests : GameTest
     {
         /// <summary>
-        /// Drags a slider block's thumb, found by its label, to the fraction t of its track.
+        /// Drags a slider block's thumb, found by its label, between two fractions of its track.
         /// </summary>
         private void Slide(string label, float from, float to)
         {
