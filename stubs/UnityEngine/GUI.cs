@@ -106,10 +106,12 @@ namespace UnityEngine
         {
         }
 
+        /// <summary>
+        /// No tooltip is shown here, so it is not kept.
+        /// </summary>
         public GUIContent(string text, string tooltip)
         {
             this.text = text;
-            this.tooltip = tooltip;
         }
 
         public static GUIContent none
@@ -118,8 +120,6 @@ namespace UnityEngine
         }
 
         public string text { get; set; }
-
-        public string tooltip { get; set; }
     }
 
     public class GUIStyleState
