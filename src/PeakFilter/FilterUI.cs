@@ -683,26 +683,24 @@ namespace PeakFilter
 
             Matrix4x4 prevMatrix = GUI.matrix;
             GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, Vector3.one * scale);
-            float panelWidth = PanelWidth;
-            float panelHeight = MaxPanelHeight;
             // Panel height is in unscaled GUI units, so the screen height is divided by scale
             // before the 700 cap; this shortens the panel rather than letting it run off the
             // bottom.
-            panelHeight = Mathf.Min(panelHeight, height / scale - 8f);
+            float panelHeight = Mathf.Min(MaxPanelHeight, height / scale - 8f);
             // panelRect holds screen pixels, not GUI units, which is why the clamp uses the scaled
             // panel size and the drawing code divides by scale below.
-            panelRect.x = Mathf.Clamp(panelRect.x, 0f, Mathf.Max(0f, width - panelWidth * scale));
+            panelRect.x = Mathf.Clamp(panelRect.x, 0f, Mathf.Max(0f, width - PanelWidth * scale));
             panelRect.y = Mathf.Clamp(panelRect.y, 0f, Mathf.Max(0f, height - panelHeight * scale));
             float x = panelRect.x / scale;
             float y = panelRect.y / scale;
-            Rect outsideRect = new Rect(x, y, panelWidth, panelHeight);
-            Rect closeRect = new Rect(x + panelWidth - 56f, y + 10f, 36f, 36f);
-            Rect themeRect = new Rect(x + panelWidth - 100f, y + 10f, 36f, 36f);
+            Rect panelBounds = new Rect(x, y, PanelWidth, panelHeight);
+            Rect closeRect = new Rect(x + PanelWidth - 56f, y + 10f, 36f, 36f);
+            Rect themeRect = new Rect(x + PanelWidth - 100f, y + 10f, 36f, 36f);
             Rect panelScaleRect = new Rect(x + 300f, y + 10f, 266f, 36f);
             // A left click anywhere outside the panel closes it and consumes the event; the GUI
             // matrix must be restored before returning, or every later OnGUI draw in the frame
             // would stay scaled.
-            if (Event.current.type == EventType.MouseDown && Event.current.button == 0 && !outsideRect.Contains(Event.current.mousePosition))
+            if (Event.current.type == EventType.MouseDown && Event.current.button == 0 && !panelBounds.Contains(Event.current.mousePosition))
             {
                 ClosePanel();
                 Event.current.Use();
@@ -710,7 +708,7 @@ namespace PeakFilter
                 return;
             }
 
-            Rect dragRect = new Rect(x, y, panelWidth, TitleHeight);
+            Rect dragRect = new Rect(x, y, PanelWidth, TitleHeight);
             // The drag control ID has to be requested on every event in the same order as other
             // controls, so IMGUI hands back a stable ID across Layout and Repaint passes.
             int dragControl = GUIUtility.GetControlID("PeakFilterPanelDrag".GetHashCode(), FocusType.Passive, dragRect);
@@ -736,7 +734,7 @@ namespace PeakFilter
                     if (isDragging && GUIUtility.hotControl == dragControl)
                     {
                         Vector2 screenPosition = (current.mousePosition - dragOffset) * scale;
-                        panelRect.x = Mathf.Clamp(screenPosition.x, 0f, Mathf.Max(0f, width - panelWidth * scale));
+                        panelRect.x = Mathf.Clamp(screenPosition.x, 0f, Mathf.Max(0f, width - PanelWidth * scale));
                         panelRect.y = Mathf.Clamp(screenPosition.y, 0f, Mathf.Max(0f, height - panelHeight * scale));
                         current.Use();
                     }
@@ -765,14 +763,14 @@ namespace PeakFilter
             // location rather than one frame behind.
             x = panelRect.x / scale;
             y = panelRect.y / scale;
-            closeRect = new Rect(x + panelWidth - 56f, y + 10f, 36f, 36f);
-            themeRect = new Rect(x + panelWidth - 100f, y + 10f, 36f, 36f);
+            closeRect = new Rect(x + PanelWidth - 56f, y + 10f, 36f, 36f);
+            themeRect = new Rect(x + PanelWidth - 100f, y + 10f, 36f, 36f);
             panelScaleRect = new Rect(x + 300f, y + 10f, 266f, 36f);
 
-            GUI.DrawTexture(new Rect(x, y, panelWidth, panelHeight), panelBgTex);
-            GUI.DrawTexture(new Rect(x, y, panelWidth, TitleHeight), titleBgTex);
+            GUI.DrawTexture(new Rect(x, y, PanelWidth, panelHeight), panelBgTex);
+            GUI.DrawTexture(new Rect(x, y, PanelWidth, TitleHeight), titleBgTex);
             if (activeTheme == PanelThemeMode.Colorful)
-                GUI.DrawTexture(new Rect(x + 1f, y + 1f, panelWidth - 2f, 3f), gradSliderBg);
+                GUI.DrawTexture(new Rect(x + 1f, y + 1f, PanelWidth - 2f, 3f), gradSliderBg);
 
             GUIContent title = new GUIContent(Localization.Get("title"));
             Vector2 titleSize = titleStyle.CalcSize(title);
@@ -793,7 +791,7 @@ namespace PeakFilter
                 InitTextures();
                 FilterConfig.FlushPendingSave(true);
             }
-            DrawSeparator(x, y + TitleHeight - 1f, panelWidth);
+            DrawSeparator(x, y + TitleHeight - 1f, PanelWidth);
             if (DrawIconButton(closeRect, closeIconTex, Localization.Get("close")))
             {
                 ClosePanel();
@@ -815,8 +813,6 @@ namespace PeakFilter
             float cursorY = 0f;
             float gridX = 0f;
             float gridW = 448f;
-            float currentX = gridX;
-            float currentW = gridW;
             FilterType active = FilterConfig.ActiveFilter.Value;
             for (int groupIndex = 0; groupIndex < Groups.Length; groupIndex++)
             {
@@ -827,28 +823,28 @@ namespace PeakFilter
                 {
                     indicatorColor = groupIndex % 3 == 0 ? activePalette.accentA : groupIndex % 3 == 1 ? activePalette.accentB : activePalette.accentC;
                 }
-                DrawSolidRect(new Rect(currentX, cursorY + GroupHeaderHeight / 2f - 5f, 3f, 10f), indicatorColor);
-                GUI.Label(new Rect(currentX + 10f, cursorY, currentW - 10f, GroupHeaderHeight), groupName, groupLabelStyle);
+                DrawSolidRect(new Rect(gridX, cursorY + GroupHeaderHeight / 2f - 5f, 3f, 10f), indicatorColor);
+                GUI.Label(new Rect(gridX + 10f, cursorY, gridW - 10f, GroupHeaderHeight), groupName, groupLabelStyle);
                 // The separator starts ContentPad past the label text and is drawn only when at
                 // least 12 px of line would remain.
-                float separatorX = currentX + ContentPad + groupLabelStyle.CalcSize(new GUIContent(groupName)).x;
-                if (separatorX < currentX + currentW - 12f)
+                float separatorX = gridX + ContentPad + groupLabelStyle.CalcSize(new GUIContent(groupName)).x;
+                if (separatorX < gridX + gridW - 12f)
                 {
-                    DrawSeparator(separatorX, cursorY + GroupHeaderHeight / 2f, currentX + currentW - separatorX);
+                    DrawSeparator(separatorX, cursorY + GroupHeaderHeight / 2f, gridX + gridW - separatorX);
                 }
 
                 cursorY += GroupHeaderHeight;
                 int columnCount = GetColumnCount(group.filters.Length);
                 // Items share the width minus the 8 px gaps; with two columns over 448 each button
                 // is (448 - 8) / 2 = 220 wide.
-                float itemW = (currentW - 8f * (columnCount - 1)) / columnCount;
+                float itemW = (gridW - ButtonGap * (columnCount - 1)) / columnCount;
                 for (int i = 0; i < group.filters.Length; i++)
                 {
                     FilterType f = group.filters[i];
                     bool isActive = active == f;
                     int itemColumn = i % columnCount;
                     int itemRow = i / columnCount;
-                    float itemX = currentX + itemColumn * (itemW + 8f);
+                    float itemX = gridX + itemColumn * (itemW + ButtonGap);
                     // Rows step by 38, button height plus RowGap (32 + 6), the same spacing
                     // GetGroupHeight uses.
                     float itemY = cursorY + itemRow * 38f;
@@ -864,19 +860,19 @@ namespace PeakFilter
             }
             GUI.EndScrollView();
             float adjustmentsX = x + SelectionWidth + 40f;
-            float adjustmentsW = panelWidth - (adjustmentsX - x) - ContentPad;
+            float adjustmentsW = PanelWidth - (adjustmentsX - x) - ContentPad;
             DrawAdjustments(adjustmentsX, bodyTop, adjustmentsW);
             // The border is at least 2 units thick; at scales below 0.5 it is 1/scale so it never
             // falls below one screen pixel.
-            DrawBorder(x, y, panelWidth, panelHeight, activePalette.panelOutline, Mathf.Max(2f, 1f / scale));
+            DrawBorder(x, y, PanelWidth, panelHeight, activePalette.panelOutline, Mathf.Max(2f, 1f / scale));
             // Tooltips are drawn by hand at the end, after everything else, so they sit on top of
             // the panel contents.
             string tooltip = themeRect.Contains(Event.current.mousePosition) ? themeName : closeRect.Contains(Event.current.mousePosition) ? Localization.Get("close") : null;
             if (!string.IsNullOrEmpty(tooltip))
             {
                 GUIContent content = new GUIContent(tooltip);
-                float tooltipW = Mathf.Min(panelWidth - 40f, labelStyle.CalcSize(content).x + 20f);
-                Rect tooltipRect = new Rect(x + panelWidth - ContentPad - tooltipW, y + TitleHeight + 3f, tooltipW, 28f);
+                float tooltipW = Mathf.Min(PanelWidth - 40f, labelStyle.CalcSize(content).x + 20f);
+                Rect tooltipRect = new Rect(x + PanelWidth - ContentPad - tooltipW, y + TitleHeight + 3f, tooltipW, 28f);
                 DrawSolidRect(tooltipRect, activePalette.titleBg);
                 DrawBorder(tooltipRect.x, tooltipRect.y, tooltipRect.width, tooltipRect.height, activePalette.border, 1f);
                 GUI.Label(new Rect(tooltipRect.x + 8f, tooltipRect.y, tooltipW - 16f, 28f), content, labelStyle);
@@ -913,9 +909,9 @@ namespace PeakFilter
             y += 78f;
             DrawSeparator(x, y, width);
             y += ContentPad;
-            if (FilterParams.TryGetValue(active, out FilterParam[] p))
+            if (FilterParams.TryGetValue(active, out FilterParam[] parameters))
             {
-                foreach (FilterParam param in p)
+                foreach (FilterParam param in parameters)
                 {
                     float value = param.getValue();
                     DrawSliderBlock(x, y, width, Localization.Get(param.labelKey), ref value, param.min, param.max);
