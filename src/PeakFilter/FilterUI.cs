@@ -776,7 +776,7 @@ namespace PeakFilter
             Vector2 titleSize = titleStyle.CalcSize(title);
             Rect titleRect = new Rect(x + ContentPad, y + 8f, titleSize.x, 40f);
             GUI.Label(titleRect, title, titleStyle);
-            GUIContent version = new GUIContent("v1.1.7");
+            GUIContent version = new GUIContent("v" + Plugin.PluginVersion);
             Vector2 versionSize = versionStyle.CalcSize(version);
             float versionY = titleRect.y + (titleSize.y - versionSize.y) * 0.5f;
             GUI.Label(new Rect(titleRect.xMax + 10f, versionY, Mathf.Max(64f, versionSize.x + 12f), titleRect.height), version, versionStyle);

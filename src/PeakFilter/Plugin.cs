@@ -5,10 +5,10 @@ using UnityEngine;
 namespace PeakFilter
 {
     /// <summary>
-    /// The version string here matches PluginVersion and the log message, so all three must be
+    /// PluginVersion has to match the assembly version in AssemblyInfo.cs, so both must be
     /// changed together.
     /// </summary>
-    [BepInPlugin("com.peak.filter", "PeakFilter", "1.1.7")]
+    [BepInPlugin("com.peak.filter", "PeakFilter", PluginVersion)]
     public class Plugin : BaseUnityPlugin
     {
         public const string PluginVersion = "1.1.7";
@@ -20,12 +20,12 @@ namespace PeakFilter
             // Config is initialized before any component is added, so FilterManager and FilterUI
             // can read settings during their own setup.
             FilterConfig.Initialize(Config);
-            Harmony.CreateAndPatchAll(typeof(CursorPatch), null);
+            Harmony.CreateAndPatchAll(typeof(CursorPatch));
 
             filterManager = gameObject.AddComponent<FilterManager>();
             filterUI = gameObject.AddComponent<FilterUI>();
             filterManager.Initialize();
-            Logger.LogInfo("PeakFilter v1.1.7 loaded successfully.");
+            Logger.LogInfo("PeakFilter v" + PluginVersion + " loaded successfully.");
         }
 
         private void Update()
@@ -34,8 +34,8 @@ namespace PeakFilter
             {
                 filterManager.UpdateFilter();
             }
-            // Runs every frame, even before the manager is initialized. Passing false presumably
-            // lets FilterConfig defer the pending write.
+            // Runs every frame, even before the manager is initialized. Passing false lets
+            // FilterConfig defer the pending write until the save delay has passed.
             FilterConfig.FlushPendingSave(false);
         }
 
