@@ -1,4 +1,3 @@
-using BepInEx.Configuration;
 using UnityEngine;
 
 namespace PeakFilter
@@ -83,57 +82,11 @@ namespace PeakFilter
         {
             filter = FilterConfig.ActiveFilter.Value;
             intensity = FilterConfig.Intensity.Value;
-            ConfigEntry<float>[] settings = SettingsOf(filter);
-            if (settings != null)
+            if (FilterUI.FilterParams.TryGetValue(filter, out FilterUI.FilterParam[] settings))
             {
-                a = settings[0].Value;
-                b = settings[1].Value;
-                c = settings[2].Value;
-            }
-        }
-
-        private static ConfigEntry<float>[] SettingsOf(FilterType type)
-        {
-            switch (type)
-            {
-                case FilterType.Sketch:
-                    return new[] { FilterConfig.SketchEdgeStrength, FilterConfig.SketchLineWidth, FilterConfig.SketchPaperTexture };
-                case FilterType.PencilSketch:
-                    return new[] { FilterConfig.PencilDensity, FilterConfig.PencilDarkness, FilterConfig.PencilPaperGrain };
-                case FilterType.CelShade:
-                    return new[] { FilterConfig.CelOutlineStrength, FilterConfig.CelColorSharpness, FilterConfig.CelTintAmount };
-                case FilterType.ToonRamp:
-                    return new[] { FilterConfig.ToonRampSteps, FilterConfig.ToonShadowCutoff, FilterConfig.ToonInkStrength };
-                case FilterType.Pixelate:
-                    return new[] { FilterConfig.PixelSize, FilterConfig.PixelOutlineStrength, FilterConfig.PixelDitherAmount };
-                case FilterType.Horror:
-                    return new[] { FilterConfig.HorrorFearTint, FilterConfig.HorrorDarkness, FilterConfig.HorrorGrain };
-                case FilterType.Adventure:
-                    return new[] { FilterConfig.AdventureVibrance, FilterConfig.AdventureSkyLift, FilterConfig.AdventureClarity };
-                case FilterType.Ember:
-                    return new[] { FilterConfig.EmberHeat, FilterConfig.EmberContrast, FilterConfig.EmberVignette };
-                case FilterType.RetroCRT:
-                    return new[] { FilterConfig.RetroCRTScanlines, FilterConfig.RetroCRTColorBleed, FilterConfig.RetroCRTCurve };
-                case FilterType.ThermalVision:
-                    return new[] { FilterConfig.ThermalHeat, FilterConfig.ThermalEdge, FilterConfig.ThermalNoise };
-                case FilterType.Storybook:
-                    return new[] { FilterConfig.StorybookPaper, FilterConfig.StorybookInk, FilterConfig.StorybookWarmth };
-                case FilterType.WatercolorToon:
-                    return new[] { FilterConfig.WatercolorToonWash, FilterConfig.WatercolorToonBleed, FilterConfig.WatercolorToonPaper };
-                case FilterType.ComicFrame:
-                    return new[] { FilterConfig.ComicFrameInk, FilterConfig.ComicFrameHalftone, FilterConfig.ComicFramePanels };
-                case FilterType.PaperCutout:
-                    return new[] { FilterConfig.PaperCutoutLayers, FilterConfig.PaperCutoutShadow, FilterConfig.PaperCutoutTexture };
-                case FilterType.PaperComic:
-                    return new[] { FilterConfig.PaperComicPaper, FilterConfig.PaperComicInk, FilterConfig.PaperComicTone };
-                case FilterType.WastelandComic:
-                    return new[] { FilterConfig.WastelandComicInk, FilterConfig.WastelandComicContrast, FilterConfig.WastelandComicGrunge };
-                case FilterType.PainterlyArt:
-                    return new[] { FilterConfig.PainterlyArtBrush, FilterConfig.PainterlyArtPalette, FilterConfig.PainterlyArtCanvas };
-                case FilterType.Cyberpunk:
-                    return new[] { FilterConfig.CyberpunkNeon, FilterConfig.CyberpunkSplit, FilterConfig.CyberpunkGlitch };
-                default:
-                    return null;
+                a = settings[0].getValue();
+                b = settings[1].getValue();
+                c = settings[2].getValue();
             }
         }
 

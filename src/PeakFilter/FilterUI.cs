@@ -41,7 +41,7 @@ namespace PeakFilter
             public FilterType[] filters;
         }
 
-        private class FilterParam
+        internal class FilterParam
         {
             public string labelKey;
             public Func<float> getValue;
@@ -101,7 +101,7 @@ namespace PeakFilter
         /// DrawAdjustments shows nothing for a filter that is missing. The min and max here bound
         /// the slider only, not the stored config value.
         /// </summary>
-        private static readonly Dictionary<FilterType, FilterParam[]> FilterParams = new Dictionary<FilterType, FilterParam[]>
+        internal static readonly Dictionary<FilterType, FilterParam[]> FilterParams = new Dictionary<FilterType, FilterParam[]>
         {
             {
                 FilterType.Sketch, new FilterParam[]
